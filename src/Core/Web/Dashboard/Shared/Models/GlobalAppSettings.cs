@@ -1,0 +1,8 @@
+namespace Engage.Core.Web.Dashboard.Shared.Models
+{
+    public class GlobalAppSettings
+    {
+        public static EmbedDetails EmbedDetails { get; set; }
+
+    }
+}
