@@ -32,6 +32,7 @@ namespace Engage.Tests
         {
             Assert.Equal("<span class=\"highlight\">Care</span> plan: <span class=\"highlight\">care</span>, <span class=\"highlight\">CARE</span>.", "Care plan: care, CARE.".ToHighlightedString("care"));
             Assert.Equal("Care plan", "Care plan".ToHighlightedString("report"));
+            Assert.Equal("Care plan", "Care plan".ToHighlightedString(""));
         }
 
         [Fact]

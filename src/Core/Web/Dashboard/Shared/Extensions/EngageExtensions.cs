@@ -65,7 +65,7 @@ namespace Engage.Core.Web.Dashboard.Shared.Extensions
         }
         public static string? ToHighlightedString(this string str, string stringToHighlight)
         {
-            if (!str.Contains(stringToHighlight, StringComparison.OrdinalIgnoreCase))
+            if (stringToHighlight == string.Empty || !str.Contains(stringToHighlight, StringComparison.OrdinalIgnoreCase))
                 return str;
             StringBuilder sb = new StringBuilder();
             int index = 0;
