@@ -74,13 +74,13 @@ namespace Engage.Blazor.Utilities
         {
             await Task.CompletedTask;
 
-            var cp = (ClaimsIdentity)principal.Identity;
-            cp.AddClaim(new Claim(ClaimTypes.Name, userId));
+            var identity = (ClaimsIdentity)principal.Identity;
+            identity.AddClaim(new Claim(ClaimTypes.Name, userId));
             foreach (var role in roleClaims ?? new List<UserRoleClaim>())
             {
-                if (!cp.Claims.Any(m => m.Value == role.Name))
+                if (!identity.Claims.Any(m => m.Value == role.Name))
                 {
-                    cp.AddClaim(new Claim(ClaimTypes.Role, role.Name));
+                    identity.AddClaim(new Claim(ClaimTypes.Role, role.Name));
                 }
             }
 
