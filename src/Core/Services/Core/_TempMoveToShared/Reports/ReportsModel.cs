@@ -58,7 +58,7 @@ namespace Engage.Core.Services.Core._TempMoveToShared.Reports
             {
                 if (PatientStartCount > 0)
                 {
-                    this.PercentageOptInRate = (int)((double)PatientOptinRateCount / (double)PatientStartCount * 100);
+                    this.PercentageOptInRate = (int)((double)PatientOptinRateCount / PatientStartCount * 100);
                 }
 
                 else
